@@ -70,10 +70,9 @@ namespace LR.ConfigureXML
                 document.XmlResolver = null;
                 document.Load(_sFilePath);
                 UpdateValue(document.ChildNodes);
-                // A null Message means no exception text was set, so failure here means no
-                // matching node; the file is then not saved. Message is never reset, so a message
-                // left from an earlier call suppresses this branch and the save goes ahead.
-                if (_bResult == false && _sMessage == null)
+                // An exception goes to the catch below, so failure here means no matching node;
+                // the file is then not saved.
+                if (_bResult == false)
                 {
                     _sMessage = "节点不存在";
                     return;
@@ -206,8 +205,8 @@ namespace LR.ConfigureXML
         /// <returns></returns>
         public bool GetLangRenInnerText()
         {
-            // Result is not cleared first, so a missing name returns whatever an earlier call
-            // left.
+            // Cleared first, so that a missing name gives false whatever an earlier call left.
+            Result = false;
             try
             {
                 XmlDocument doc = new XmlDocument();

@@ -83,6 +83,18 @@ namespace LR.ConfigureXML.Tests
         }
 
         [Fact]
+        public void SetConfigValueReusedAfterAFailureFailsWithoutSavingWhenNoNodeMatches()
+        {
+            string path = Write(ConfigText);
+            Config config = NewConfig(Path.Combine(_sFolder, "missing.config"), "Z");
+            config.SetConfigValue();
+            config.FilePath = path;
+            Assert.False(config.SetConfigValue());
+            Assert.Equal("节点不存在", config.Message);
+            Assert.Equal(ConfigText, File.ReadAllText(path));
+        }
+
+        [Fact]
         public void SetConfigValueGivesTheExceptionTextForANodeWithoutKey()
         {
             Config config = NewConfig(Write("<configuration><add value=\"1\" /></configuration>"), "A");
@@ -141,6 +153,15 @@ namespace LR.ConfigureXML.Tests
             LangRenXML langRen = NewLangRen(path, "#comment");
             Assert.False(langRen.SetLangRenInnerText());
             Assert.Equal(LangRenText, File.ReadAllText(path));
+            Assert.False(langRen.GetLangRenInnerText());
+        }
+
+        [Fact]
+        public void GetLangRenInnerTextReusedFailsForAMissingName()
+        {
+            LangRenXML langRen = NewLangRen(Write(LangRenText), "Title");
+            Assert.True(langRen.GetLangRenInnerText());
+            langRen.Name = "Nope";
             Assert.False(langRen.GetLangRenInnerText());
         }
     }
