@@ -34,21 +34,12 @@ namespace LR.ConfigureXML.Tests
 
         private static Config NewConfig(string path, string key)
         {
-            Config config = new Config();
-            config.FilePath = path;
-            config.NodeName = "add";
-            config.Key = key;
-            config.Value = "new";
-            return config;
+            return new Config { FilePath = path, NodeName = "add", Key = key, Value = "new" };
         }
 
         private static LangRenXML NewLangRen(string path, string name)
         {
-            LangRenXML langRen = new LangRenXML();
-            langRen.FilePath = path;
-            langRen.Name = name;
-            langRen.InnerText = "8";
-            return langRen;
+            return new LangRenXML { FilePath = path, Name = name, InnerText = "8" };
         }
 
         // Config.SetConfigValue
