@@ -118,9 +118,10 @@ namespace LR.ConfigureXML
                     break;
                 if (node.Name == NodeName)
                 {
-                    // A node with the right name but no "key" or "value" attribute throws here,
+                    // A node with the right name but no "key" attribute (a connection string entry,
+                    // say) is skipped; the matching node without a "value" attribute throws here,
                     // and the exception becomes the Message in UpdataXmlValue.
-                    if (node.Attributes.GetNamedItem("key").Value == Key)
+                    if (node.Attributes.GetNamedItem("key") != null && node.Attributes.GetNamedItem("key").Value == Key)
                     {
                         node.Attributes.GetNamedItem("value").Value = Value;
                         Result = true;

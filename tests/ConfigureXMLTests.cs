@@ -86,9 +86,12 @@ namespace LR.ConfigureXML.Tests
         }
 
         [Fact]
-        public void SetConfigValueGivesTheExceptionTextForANodeWithoutKey()
+        public void SetConfigValueSkipsANodeWithoutKeyAndGivesTheExceptionTextForANodeWithoutValue()
         {
-            Config config = NewConfig(Write("<configuration><add value=\"1\" /></configuration>"), "A");
+            string path = Write("<configuration><connectionStrings><add name=\"C\" connectionString=\"x\" /></connectionStrings><appSettings><add key=\"A\" value=\"1\" /></appSettings></configuration>");
+            Assert.True(NewConfig(path, "A").SetConfigValue());
+            Assert.Equal("new", Read(path, "//appSettings/add/@value"));
+            Config config = NewConfig(Write("<configuration><add key=\"A\" /></configuration>"), "A");
             Assert.False(config.SetConfigValue());
             Assert.Equal(NullReferenceText, config.Message);
         }
