@@ -61,10 +61,9 @@ namespace LR.ConfigureXML
             // Cleared so that only a successful UpdateValue can mark the node as found; FileExist
             // left it true.
             _bResult = false;
-            XmlDocument document = null;
             try
             {
-                document = new XmlDocument();
+                XmlDocument document = new XmlDocument();
                 // Null resolver stops Load from fetching external DTDs or entities referenced by
                 // the file.
                 document.XmlResolver = null;
